@@ -16,9 +16,9 @@ class Program
         }
         foreach (string sql in args.Skip(1))
         {
-            DataSet ds = new DataSet();
             if (sql.TrimStart().StartsWith("SELECT", StringComparison.OrdinalIgnoreCase))
             {
+                DataSet ds = new DataSet();
                 if (db.GetTableRecords("Result", sql, ref ds))
                     Print(ds.Tables["Result"]);
             }
