@@ -27,6 +27,7 @@ namespace SolvoRio.FLATDBF.DBComponents
                 string ConnString = "";
                 // Stores the path in the static DBPara.ServerName, which every instance shares.
                 DBPara.ServerName = sDBName;
+                CloseConnection();
                 ConnString = "Provider=Microsoft.Jet.OLEDB.4.0;Data Source=" + DBPara.ServerName + ";Persist Security Info=False";
                 AccessConnection.ConnectionString = ConnString;
                 AccessConnection.Open();
@@ -226,11 +227,16 @@ namespace SolvoRio.FLATDBF.DBComponents
             {
                 if (ds.Tables[sTableName].Rows.Count > 0)
                 {
-                    // A DBNull or non-numeric first cell throws here, because this call sits
-                    // outside any try block.
-                    if (Convert.ToDouble(ds.Tables[sTableName].Rows[0][0]) > 0)
+                    try
                     {
-                        bFetch = true;
+                        if (Convert.ToDouble(ds.Tables[sTableName].Rows[0][0]) > 0)
+                        {
+                            bFetch = true;
+                        }
+                    }
+                    catch (Exception e)
+                    {
+                        errMsg = e.Message;
                     }
                 }
             }

@@ -85,6 +85,7 @@ public class FLATDBF_DBMethodsTests : IDisposable
     {
         Assert.True(db.FetchRecord("SELECT COUNT(*) FROM TariffCode"));
         Assert.False(db.FetchRecord("SELECT COUNT(*) FROM TariffCode WHERE TABLEID > 2"));
+        Assert.False(db.FetchRecord("SELECT MAX(TABLEID) FROM TariffCode WHERE TABLEID > 2"));
     }
 
     [Theory]
