@@ -24,12 +24,10 @@ namespace SolvoRio.FLATDBF.DBComponents
             bool bOpenConn = false;
             try
             {
-                string ConnString = "";
                 // Stores the path in the static DBPara.ServerName, which every instance shares.
                 DBPara.ServerName = sDBName;
                 CloseConnection();
-                ConnString = "Provider=Microsoft.Jet.OLEDB.4.0;Data Source=" + DBPara.ServerName + ";Persist Security Info=False";
-                AccessConnection.ConnectionString = ConnString;
+                AccessConnection.ConnectionString = "Provider=Microsoft.Jet.OLEDB.4.0;Data Source=" + DBPara.ServerName + ";Persist Security Info=False";
                 AccessConnection.Open();
                 bOpenConn = true;
             }
